@@ -1,0 +1,42 @@
+using System;
+using System.IO;
+
+namespace Jalmevia.ExpandableContainers.BinarySerialization.ItemSerializers
+{
+	/// <summary>
+	/// This item-serializer, the only instance is "Instance", knows how to serialize 32-bit integers
+	/// with variable length format.
+	/// </summary>
+	public sealed class Int32Serializer:
+	BinaryItemSerializer<Int32>
+	{
+		Int32Serializer()
+		{}
+
+		/// <summary>
+		/// This is the only instance of this item-serializer that will be created or used. 
+		/// </summary>
+		public static readonly Int32Serializer Instance=new Int32Serializer();
+
+		/// <summary>
+		/// Serialize a 32-bit integer.
+		/// </summary>
+		/// <param name="serializer">The binary serializer where this item will be serialized to.</param>
+		/// <param name="value">The item value to be serialized.</param>
+		public override void
+		Serialize(IBinarySerializer serializer, Int32 value)
+		{
+			serializer.Stream.WriteCompressedInt32(value);
+		}
+
+		/// <summary>
+		/// Desarialize a 32-bit integer.
+		/// </summary>
+		/// <param name="deserializer">The serializer used to do the deserialization.</param>
+		/// <returns>The item that was deserialized.</returns>
+		public override Int32 Deserialize(IBinarySerializer deserializer)
+		{
+			return (Int32)deserializer.Stream.ReadCompressedInt32();
+		}
+	}
+}

@@ -19,6 +19,17 @@ namespace Jalmevia.ExpandableContainers.BinarySerialization.Searchers
 		{}
 
 		/// <summary>
+		/// Serialize the given EventInfo as its declaring type and its name.
+		/// </summary>
+		/// <param name="serializer">The serializador being used.</param>
+		/// <param name="item">The value being serialized</param>
+		public override void Serialize(IBinarySerializer serializer, T item)
+		{
+			serializer.Serialize(item.DeclaringType);
+			serializer.Stream.WriteString(item.Name);
+		}
+
+		/// <summary>
 		/// Deserialize an EventInfo instance.
 		/// </summary>
 		/// <param name="deserializer">The serializador being used.</param>

@@ -85,10 +85,10 @@ namespace Jalmevia.ExpandableContainers.BinarySerialization
 
 		void _AddKnownType(Type type)
 		{
-			if (_writtenTypes.ContainsKey(type))
-				return;
-			_writtenTypes.Add(type, _writtenTypes.Count);
-			_readTypes.Add(type);
+			if (!_writtenTypes.ContainsKey(type))
+				_writtenTypes.Add(type, _writtenTypes.Count);
+			if (!_readTypes.Contains(type))
+				_readTypes.Add(type);
 		}
 
 		/// <summary>

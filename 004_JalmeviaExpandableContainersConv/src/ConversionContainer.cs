@@ -39,9 +39,9 @@ namespace Jalmevia.ExpandableContainers.Conversion
 			}
 
 			var pair = new Pair<Type, Type>(inputType, outputType);
-			// Add throws if the pair is already registered or was already looked up, since lookups
-			// cache their results as well.
-			_converters.Add(pair, converter);
+			// Replaces any converter already cached for the pair, including a cached null or a
+			// converter found by a searcher.
+			_converters[pair] = converter;
 		}
 
 		private IConverter _TryGetConverter(Type inputType, Type outputType)
@@ -74,8 +74,8 @@ namespace Jalmevia.ExpandableContainers.Conversion
 				}
 			}
 
-			// The result is cached even when null, so failed lookups are remembered and later
-			// registration of that pair throws.
+			// The result is cached even when null, so failed lookups are remembered until that
+			// pair is registered.
 			_converters.Add(pair, converter);
 			return converter;
 		}

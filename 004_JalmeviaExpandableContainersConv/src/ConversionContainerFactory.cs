@@ -31,6 +31,8 @@ namespace Jalmevia.ExpandableContainers.Conversion
         private static readonly HashSet<IConverter> _allConverters = new HashSet<IConverter>();
         private static readonly HashSet<IConverterSearcher> _allSearchers = new HashSet<IConverterSearcher>();
         private static readonly HashSet<ICompositeConverterSearcher> _allCompositeSearchers = new HashSet<ICompositeConverterSearcher>();
+        // Guards the three static sets while they are filled or enumerated.
+        private static readonly object _allLock = new object();
         /// <summary>
         /// Picks up every exported, closed type with a public static field named Instance. A value
         /// that is several of the interfaces lands only in the first matching set: converter, then
@@ -60,7 +62,7 @@ namespace Jalmevia.ExpandableContainers.Conversion
                     var converter = instance as IConverter;
                     if (converter != null)
                     {
-                        _allConverters.Add(converter);
+                        lock (_allLock) _allConverters.Add(converter);
                         continue;
                     }
                 }
@@ -69,7 +71,7 @@ namespace Jalmevia.ExpandableContainers.Conversion
                     var searcher = instance as IConverterSearcher;
                     if (searcher != null)
                     {
-                        _allSearchers.Add(searcher);
+                        lock (_allLock) _allSearchers.Add(searcher);
                         continue;
                     }
                 }
@@ -78,7 +80,7 @@ namespace Jalmevia.ExpandableContainers.Conversion
                     var cSearcher = instance as ICompositeConverterSearcher;
                     if (cSearcher != null)
                     {
-                        _allCompositeSearchers.Add(cSearcher);
+                        lock (_allLock) _allCompositeSearchers.Add(cSearcher);
                         continue;
                     }
                 }
@@ -140,28 +142,31 @@ namespace Jalmevia.ExpandableContainers.Conversion
             if (container == null)
                 throw new ArgumentNullException("container");
 
-            foreach (var converter in _allConverters)
+            lock (_allLock)
             {
-                if (_avoidConverters.Contains(converter))
-                    continue;
+                foreach (var converter in _allConverters)
+                {
+                    if (_avoidConverters.Contains(converter))
+                        continue;
 
-                container.Register(converter);
-            }
+                    container.Register(converter);
+                }
 
-            foreach (var searcher in _allSearchers)
-            {
-                if (_avoidSearchers.Contains(searcher))
-                    continue;
+                foreach (var searcher in _allSearchers)
+                {
+                    if (_avoidSearchers.Contains(searcher))
+                        continue;
 
-                container.RegisterSearcher(searcher);
-            }
+                    container.RegisterSearcher(searcher);
+                }
 
-            foreach (var searcher in _allCompositeSearchers)
-            {
-                if (_avoidCompositeSearchers.Contains(searcher))
-                    continue;
+                foreach (var searcher in _allCompositeSearchers)
+                {
+                    if (_avoidCompositeSearchers.Contains(searcher))
+                        continue;
 
-                container.RegisterSearcher(searcher);
+                    container.RegisterSearcher(searcher);
+                }
             }
         }
     }

@@ -153,12 +153,18 @@ namespace Jalmevia.ExpandableContainers.Tests
             container.Register(ValueTypeArraySerializer<int>.Instance);
             container.Register(ReferenceTypeArraySerializer<object>.Instance);
             container.Register(ReferenceTypeMatrixSerializer<string>.Instance);
+            container.Register(ReferenceTypeMatrixSerializer<object>.Instance);
             var shared = "shared";
             var array = new object[] { shared, null, shared, null };
             array[3] = array;
             var matrix = new string[,] { { "a", null, "b" }, { shared, "c", shared } };
 
-            var result = RoundTrip(container, new[] { 1, -2, 3 }, array, matrix);
+            // The last item of the first row is read later, when the matrix is done.
+            var selfMatrix = new object[2, 2];
+            selfMatrix[1, 0] = selfMatrix;
+            selfMatrix[1, 1] = "d";
+
+            var result = RoundTrip(container, new[] { 1, -2, 3 }, array, matrix, selfMatrix);
 
             Assert.Equal(new[] { 1, -2, 3 }, result[0]);
             var arrayBack = (object[])result[1];
@@ -169,6 +175,9 @@ namespace Jalmevia.ExpandableContainers.Tests
             var matrixBack = (string[,])result[2];
             Assert.Equal(matrix, matrixBack);
             Assert.Same(matrixBack[1, 0], matrixBack[1, 2]);
+            var selfMatrixBack = (object[,])result[3];
+            Assert.Same(selfMatrixBack, selfMatrixBack[1, 0]);
+            Assert.Equal("d", selfMatrixBack[1, 1]);
         }
 
         [Fact]

@@ -195,14 +195,13 @@ namespace Jalmevia.ExpandableContainers.Tests
                 Assert.Equal(new[] { "low", "second" }, asked);
             }
 
-            // A failed look-up is kept: the thread-safe container replaces it on Register, the other refuses.
-            var threadSafe = new ThreadSafeConversionContainer();
-            Assert.Null(threadSafe.TryGetConverter<string, int>());
-            threadSafe.Register(StringToInt32Converter.Instance);
-            Assert.Same(StringToInt32Converter.Instance, threadSafe.TryGetConverter<string, int>());
-            var plain = new ConversionContainer();
-            Assert.Null(plain.TryGetConverter<string, int>());
-            Assert.Throws<ArgumentException>(() => plain.Register(StringToInt32Converter.Instance));
+            // A failed look-up is kept until Register replaces it.
+            foreach (var container in new IConversionContainer[] { new ConversionContainer(), new ThreadSafeConversionContainer() })
+            {
+                Assert.Null(container.TryGetConverter<string, int>());
+                container.Register(StringToInt32Converter.Instance);
+                Assert.Same(StringToInt32Converter.Instance, container.TryGetConverter<string, int>());
+            }
         }
 
         [Fact]

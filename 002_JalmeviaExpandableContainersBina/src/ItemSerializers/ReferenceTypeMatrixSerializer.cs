@@ -87,7 +87,8 @@ namespace Jalmevia.ExpandableContainers.BinarySerialization.ItemSerializers
 			
 			for (int y=0;y<yl;y++)
 			{
-				rd._y=y;
+				if (rd._x==-1)
+					rd._y=y;
 				for (int x=0;x<xl;x++)
 				{
 					if (rd._x!=-1)

@@ -36,12 +36,11 @@ namespace Jalmevia.ExpandableContainers.Conversion.Searchers
             if (delegateType.IsAssignableFrom(outputTypeInfo) == false)
                 return;
 
-            // Single() throws rather than returning null if Invoke is missing or appears more than
-            // once, so the null checks below never trigger.
-            var invokeInput = inputTypeInfo.DeclaredMethods.Where(m => m.Name == "Invoke").Single();
+            // Delegate and MulticastDelegate declare no Invoke: the searcher declines them.
+            var invokeInput = inputTypeInfo.DeclaredMethods.Where(m => m.Name == "Invoke").SingleOrDefault();
             if (invokeInput == null) return;
 
-            var invokeOutput = outputTypeInfo.DeclaredMethods.Where(m => m.Name == "Invoke").Single();
+            var invokeOutput = outputTypeInfo.DeclaredMethods.Where(m => m.Name == "Invoke").SingleOrDefault();
             if (invokeOutput == null) return;
 
             {

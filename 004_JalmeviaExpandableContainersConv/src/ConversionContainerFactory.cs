@@ -1,5 +1,6 @@
 using Jalmevia.ExpandableContainers.Conversion.Converters;
 using Jalmevia.ExpandableContainers.Conversion.Searchers;
+using Jalmevia.Collections.ThreadSafe;
 
 using System;
 using System.Collections.Generic;
@@ -28,11 +29,9 @@ namespace Jalmevia.ExpandableContainers.Conversion
             RegisterAllFromAssembly(thisAssembly);
         }
 
-        private static readonly HashSet<IConverter> _allConverters = new HashSet<IConverter>();
-        private static readonly HashSet<IConverterSearcher> _allSearchers = new HashSet<IConverterSearcher>();
-        private static readonly HashSet<ICompositeConverterSearcher> _allCompositeSearchers = new HashSet<ICompositeConverterSearcher>();
-        // Guards the three static sets while they are filled or enumerated.
-        private static readonly object _allLock = new object();
+        private static readonly ThreadSafeHashSet<IConverter> _allConverters = new ThreadSafeHashSet<IConverter>();
+        private static readonly ThreadSafeHashSet<IConverterSearcher> _allSearchers = new ThreadSafeHashSet<IConverterSearcher>();
+        private static readonly ThreadSafeHashSet<ICompositeConverterSearcher> _allCompositeSearchers = new ThreadSafeHashSet<ICompositeConverterSearcher>();
         /// <summary>
         /// Picks up every exported, closed type with a public static field named Instance. A value
         /// that is several of the interfaces lands only in the first matching set: converter, then
@@ -62,7 +61,7 @@ namespace Jalmevia.ExpandableContainers.Conversion
                     var converter = instance as IConverter;
                     if (converter != null)
                     {
-                        lock (_allLock) _allConverters.Add(converter);
+                        _allConverters.Add(converter);
                         continue;
                     }
                 }
@@ -71,7 +70,7 @@ namespace Jalmevia.ExpandableContainers.Conversion
                     var searcher = instance as IConverterSearcher;
                     if (searcher != null)
                     {
-                        lock (_allLock) _allSearchers.Add(searcher);
+                        _allSearchers.Add(searcher);
                         continue;
                     }
                 }
@@ -80,7 +79,7 @@ namespace Jalmevia.ExpandableContainers.Conversion
                     var cSearcher = instance as ICompositeConverterSearcher;
                     if (cSearcher != null)
                     {
-                        lock (_allLock) _allCompositeSearchers.Add(cSearcher);
+                        _allCompositeSearchers.Add(cSearcher);
                         continue;
                     }
                 }
@@ -142,31 +141,28 @@ namespace Jalmevia.ExpandableContainers.Conversion
             if (container == null)
                 throw new ArgumentNullException("container");
 
-            lock (_allLock)
+            foreach (var converter in _allConverters)
             {
-                foreach (var converter in _allConverters)
-                {
-                    if (_avoidConverters.Contains(converter))
-                        continue;
+                if (_avoidConverters.Contains(converter))
+                    continue;
 
-                    container.Register(converter);
-                }
+                container.Register(converter);
+            }
 
-                foreach (var searcher in _allSearchers)
-                {
-                    if (_avoidSearchers.Contains(searcher))
-                        continue;
+            foreach (var searcher in _allSearchers)
+            {
+                if (_avoidSearchers.Contains(searcher))
+                    continue;
 
-                    container.RegisterSearcher(searcher);
-                }
+                container.RegisterSearcher(searcher);
+            }
 
-                foreach (var searcher in _allCompositeSearchers)
-                {
-                    if (_avoidCompositeSearchers.Contains(searcher))
-                        continue;
+            foreach (var searcher in _allCompositeSearchers)
+            {
+                if (_avoidCompositeSearchers.Contains(searcher))
+                    continue;
 
-                    container.RegisterSearcher(searcher);
-                }
+                container.RegisterSearcher(searcher);
             }
         }
     }

@@ -24,6 +24,17 @@ namespace Jalmevia.Collections.ThreadSafe
 		}
 
 		/// <summary>
+		/// Tells whether the item is here.
+		/// </summary>
+		/// <param name="item">The item.</param>
+		/// <returns>True if the item is here.</returns>
+		public bool Contains(T item)
+		{
+			lock (_items)
+				return _items.Contains(item);
+		}
+
+		/// <summary>
 		/// Enumerates a copy of the items.
 		/// </summary>
 		public IEnumerator<T> GetEnumerator()

@@ -34,11 +34,11 @@ namespace Jalmevia.ExpandableContainers.BinarySerialization
         {
             // Reads the field once so the null check and the return see the same value even if
             // Instance is reassigned meanwhile.
-            var x = _instance;
-            if (x == null)
+            var instance = _instance;
+            if (instance == null)
                 throw new InvalidOperationException("There's no global binary serialization container configured.");
 
-            return x;
+            return instance;
         }
 
         /// <summary>

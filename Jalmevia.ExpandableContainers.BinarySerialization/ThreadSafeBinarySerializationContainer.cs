@@ -40,19 +40,19 @@ namespace Jalmevia.ExpandableContainers.BinarySerialization
 				throw new ArgumentNullException(
 					nameof(itemSerializer));
 
-			var x=itemSerializer.DataType;
-			if (x==null)
+			var dataType=itemSerializer.DataType;
+			if (dataType==null)
 				throw new ArgumentException(
 					"The given item serializer is returning a null data type.",
 					nameof(itemSerializer));
 
-			var t=typeof (IBinaryItemSerializer<>).MakeGenericType(x);
-			if (!t.GetTypeInfo().IsAssignableFrom(itemSerializer.GetType().GetTypeInfo()))
+			var expectedType=typeof (IBinaryItemSerializer<>).MakeGenericType(dataType);
+			if (!expectedType.GetTypeInfo().IsAssignableFrom(itemSerializer.GetType().GetTypeInfo()))
 				throw new ArgumentException(
-					"The given item serializer must also implement the generic IBinaryItemSerializer for type: "+x.FullName,
+					"The given item serializer must also implement the generic IBinaryItemSerializer for type: "+dataType.FullName,
 					nameof(itemSerializer));
 
-			_serializers.Set(x, itemSerializer);
+			_serializers.Set(dataType, itemSerializer);
 		}
 
 		/// <summary>

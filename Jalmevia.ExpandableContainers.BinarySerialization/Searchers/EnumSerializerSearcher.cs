@@ -122,7 +122,7 @@ namespace Jalmevia.ExpandableContainers.BinarySerialization.Searchers
 			IBinarySerializer serializer,
 			TEnum item)
 		{
-			var int64=
+			var underlying=
 				_converterTo(item);
 
 			var iser=
@@ -130,7 +130,7 @@ namespace Jalmevia.ExpandableContainers.BinarySerialization.Searchers
 					.Container
 					.GetItemSerializer<TUnderlying>();
 
-			iser.Serialize(serializer, int64);
+			iser.Serialize(serializer, underlying);
 		}
 
 		/// <summary>

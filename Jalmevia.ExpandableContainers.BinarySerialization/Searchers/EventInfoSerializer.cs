@@ -36,16 +36,16 @@ namespace Jalmevia.ExpandableContainers.BinarySerialization.Searchers
 		/// <returns>The deserialized EventInfo.</returns>
 		public override T Deserialize(IBinarySerializer deserializer)
 		{
-			var style=(Type)deserializer.Deserialize();
+			var declaringType=(Type)deserializer.Deserialize();
 			var eventName=deserializer.Stream.ReadString();
 			var ei=
-				style
+				declaringType
 					.GetRuntimeEvent(
 						eventName);
 
 			if (ei==null)
 				throw new SerializationException(
-					"Can't find event "+eventName+" on type "+style.FullName);
+					"Can't find event "+eventName+" on type "+declaringType.FullName);
 
 			return (T) ei;
 		}

@@ -33,8 +33,8 @@ namespace Jalmevia.ExpandableContainers.Conversion.Searchers
             {
                 Type converterType = typeof(_EnumToUnderlyingConverter<,>).MakeGenericType(new Type[] { inputType, outputType });
 
-                FieldInfo props = converterType.GetRuntimeField("Instance");
-                object converterObj = props.GetValue(null);
+                FieldInfo instanceField = converterType.GetRuntimeField("Instance");
+                object converterObj = instanceField.GetValue(null);
                 var converter = (IConverter)converterObj;
                 args.Converter = converter;
             }

@@ -16,13 +16,13 @@ namespace Jalmevia.ExpandableContainers.Conversion.Searchers {
             // it, so its assembly is where the lookup by name happens.
             var assembly = uriKind.GetTypeInfo().Assembly;
 
-            var TypeDescriptorType = assembly.GetType("System.ComponentModel.TypeDescriptor");
+            var typeDescriptorType = assembly.GetType("System.ComponentModel.TypeDescriptor");
             // Where TypeDescriptor or its static GetConverter(Type) is absent, Instance stays null
             // and the searcher is unavailable.
-            if (TypeDescriptorType == null)
+            if (typeDescriptorType == null)
                 return;
 
-            var methodInfo = TypeDescriptorType.GetRuntimeMethod("GetConverter", new[] { typeof(Type) });
+            var methodInfo = typeDescriptorType.GetRuntimeMethod("GetConverter", new[] { typeof(Type) });
             if (methodInfo == null || !methodInfo.IsStatic)
                 return;
 
@@ -57,8 +57,8 @@ namespace Jalmevia.ExpandableContainers.Conversion.Searchers {
             // or the target converter may know how to read the source. Each side is null-checked
             // first, so a null from the lookup counts as no support.
             if ((inputTypeConverter != null && inputTypeConverter.CanConvertTo(outputType)) || (outputTypeConverter != null && outputTypeConverter.CanConvertFrom(inputType))) {
-                var f = typeof(_FromTypeConverterConverter<,>).MakeGenericType(inputType, outputType);
-                var fi = f.GetRuntimeField("Instance");
+                var converterType = typeof(_FromTypeConverterConverter<,>).MakeGenericType(inputType, outputType);
+                var fi = converterType.GetRuntimeField("Instance");
                 var v = fi.GetValue(null);
                 args.Converter = (IConverter)v;
             }

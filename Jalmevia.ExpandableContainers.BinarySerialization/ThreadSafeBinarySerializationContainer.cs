@@ -135,7 +135,7 @@ namespace Jalmevia.ExpandableContainers.BinarySerialization
 
 			// Look for it. If it do not exists, it adds the return of the function "Search"
 			var r=_serializers.GetOrCreateValue(dataType);
-			return (IBinaryItemSerializer) r;
+			return r;
 		}
 
 		/// <summary>

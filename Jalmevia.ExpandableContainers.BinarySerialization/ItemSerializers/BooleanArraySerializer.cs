@@ -39,7 +39,7 @@ namespace Jalmevia.ExpandableContainers.BinarySerialization.ItemSerializers
 		public override bool[] Deserialize(IBinarySerializer deserializer)
 		{
 			var st=deserializer.Stream;
-			var len=(int) st.ReadCompressedInt32();
+			var len=st.ReadCompressedInt32();
 			var ret=new bool[len];
 			st.ReadBooleanArray(ret);
 			return ret;

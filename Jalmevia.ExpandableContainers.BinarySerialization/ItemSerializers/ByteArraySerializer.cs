@@ -41,7 +41,7 @@ namespace Jalmevia.ExpandableContainers.BinarySerialization.ItemSerializers
 		Deserialize(IBinarySerializer deserializer)
 		{
 			var st=deserializer.Stream;
-			var len=(int) st.ReadCompressedInt32();
+			var len=st.ReadCompressedInt32();
 			var ret=new byte[len];
 			st.FullRead(ret);
 			return ret;

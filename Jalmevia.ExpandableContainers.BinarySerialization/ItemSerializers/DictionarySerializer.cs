@@ -60,7 +60,7 @@ namespace Jalmevia.ExpandableContainers.BinarySerialization.ItemSerializers
 				new Dictionary<TKey, TValue>();
 
 			var count=
-				(Int32) deserializer.Stream.ReadCompressedInt32();
+				deserializer.Stream.ReadCompressedInt32();
 
 			if (count>0)
 			{

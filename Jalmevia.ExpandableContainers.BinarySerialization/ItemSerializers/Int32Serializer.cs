@@ -36,7 +36,7 @@ namespace Jalmevia.ExpandableContainers.BinarySerialization.ItemSerializers
 		/// <returns>The item that was deserialized.</returns>
 		public override Int32 Deserialize(IBinarySerializer deserializer)
 		{
-			return (Int32)deserializer.Stream.ReadCompressedInt32();
+			return deserializer.Stream.ReadCompressedInt32();
 		}
 	}
 }

@@ -35,7 +35,7 @@ namespace Jalmevia.ExpandableContainers.BinarySerialization.ItemSerializers
 		/// <returns>The item that was deserialized.</returns>
 		public override Int64 Deserialize(IBinarySerializer deserializer)
 		{
-			return (Int64)deserializer.Stream.ReadCompressedInt64();
+			return deserializer.Stream.ReadCompressedInt64();
 		}
 	}
 }

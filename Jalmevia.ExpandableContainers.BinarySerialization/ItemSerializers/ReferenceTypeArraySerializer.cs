@@ -62,7 +62,7 @@ namespace Jalmevia.ExpandableContainers.BinarySerialization.ItemSerializers
 		Deserialize(IBinarySerializer deserializer)
 		{
 			var stream=deserializer.Stream;
-			var count=(Int32)stream.ReadCompressedInt32();
+			var count=stream.ReadCompressedInt32();
 			var ret=new T[count];
 
 			if (count==0)

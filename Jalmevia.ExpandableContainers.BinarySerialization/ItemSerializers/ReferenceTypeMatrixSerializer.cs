@@ -75,8 +75,8 @@ namespace Jalmevia.ExpandableContainers.BinarySerialization.ItemSerializers
 		public override T[,] Deserialize(IBinarySerializer deserializer)
 		{
 			var stream=deserializer.Stream;
-			var xl=(Int32)stream.ReadCompressedInt32();
-			var yl=(Int32)stream.ReadCompressedInt32();
+			var xl=stream.ReadCompressedInt32();
+			var yl=stream.ReadCompressedInt32();
 			var ret=new T[xl, yl];
 			var total=xl*yl;
 			if (total==0)

@@ -47,7 +47,7 @@ namespace Jalmevia.ExpandableContainers.BinarySerialization.ItemSerializers
 		Deserialize(IBinarySerializer deserializer)
 		{
 			var stream=deserializer.Stream;
-			var total=(Int32)stream.ReadCompressedInt32();
+			var total=stream.ReadCompressedInt32();
 			var ret=new T[total];
 
 			if (total==0)

@@ -52,8 +52,7 @@ namespace Jalmevia.ExpandableContainers.BinarySerialization
             // NullReferenceException.
             var container = Get();
 
-            var x = container.CreateSerializer(stream);
-            return x;
+            return container.CreateSerializer(stream);
         }
     }
 }

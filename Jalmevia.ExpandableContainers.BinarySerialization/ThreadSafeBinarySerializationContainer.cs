@@ -134,8 +134,7 @@ namespace Jalmevia.ExpandableContainers.BinarySerialization
 					nameof(dataType));
 
 			// Look for it. If it do not exists, it adds the return of the function "Search"
-			var r=_serializers.GetOrCreateValue(dataType);
-			return r;
+			return _serializers.GetOrCreateValue(dataType);
 		}
 
 		/// <summary>
@@ -146,8 +145,7 @@ namespace Jalmevia.ExpandableContainers.BinarySerialization
 		/// <returns>The item serializador if found, null otherwise.</returns>
 		public IBinaryItemSerializer<T> TryGetItemSerializer<T>()
 		{
-			var r=_serializers.GetOrCreateValue(typeof (T));
-			return (IBinaryItemSerializer<T>) r;
+			return (IBinaryItemSerializer<T>) _serializers.GetOrCreateValue(typeof (T));
 		}
 
 		IBinaryItemSerializer
@@ -176,14 +174,10 @@ namespace Jalmevia.ExpandableContainers.BinarySerialization
 		CreateSerializer(
 			System.IO.Stream stream)
 		{
-			// Create
-			var ser=new BinarySerializer(
+			return new BinarySerializer(
 				this,
 				stream,
 				_defaultDataTypes);
-
-			// Return
-			return ser;
 		}
 	}
 }

@@ -24,14 +24,12 @@ namespace Jalmevia.ExpandableContainers.Conversion
         {
             // A null or wrongly typed input throws here, from the cast, before TryConvert runs;
             // succeeded is not set in that case.
-            var convertedValue = TryConvert((TInput) input, out succeeded);
-            return convertedValue;
+            return TryConvert((TInput) input, out succeeded);
         }
 
         object IConverter.Convert(object input)
         {
-            var convertedValue = Convert((TInput) input);
-            return convertedValue;
+            return Convert((TInput) input);
         }
     }
 }

@@ -14,8 +14,7 @@ namespace Jalmevia.ExpandableContainers.Conversion
         {
             if (container == null) throw new ArgumentNullException("container");
             if (converter == null) throw new ArgumentNullException("converter");
-            var cp = new ConverterFromDelegate<TInput, TOutput>(converter);
-            container.Register(cp);
+            container.Register(new ConverterFromDelegate<TInput, TOutput>(converter));
         }
     }
 }

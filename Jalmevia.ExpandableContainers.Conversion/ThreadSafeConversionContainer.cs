@@ -37,9 +37,7 @@ namespace Jalmevia.ExpandableContainers.Conversion
 				// Args are created lazily, so nothing is allocated when no searcher is registered.
 				if (args == null)
 				{
-					var inputType = pair.Key;
-					var outputType = pair.Value;
-					args = new SearchConverterArgs(inputType, outputType);
+					args = new SearchConverterArgs(pair.Key, pair.Value);
 				}
 
 				s(args);
@@ -103,8 +101,7 @@ namespace Jalmevia.ExpandableContainers.Conversion
 		private IConverter _TryGetConverter(Type inputType, Type outputType)
 		{
 			var pair = new Pair<Type, Type>(inputType, outputType);
-			var converter = _converters.GetOrCreateValue(pair);
-			return converter;
+			return _converters.GetOrCreateValue(pair);
 		}
 
 		/// <summary>

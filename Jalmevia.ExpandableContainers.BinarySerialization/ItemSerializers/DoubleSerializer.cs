@@ -39,8 +39,7 @@ namespace Jalmevia.ExpandableContainers.BinarySerialization.ItemSerializers
 		{
 			var asBytes=new Byte[8];
 			deserializer.Stream.FullRead(asBytes);
-			var ret=BitConverter.ToDouble(asBytes, 0);
-			return ret;
+			return BitConverter.ToDouble(asBytes, 0);
 		}
 	}
 }

@@ -43,8 +43,7 @@ namespace Jalmevia.ExpandableContainers.BinarySerialization.ItemSerializers
 		{
 			TKey key=(TKey)deserializer.Deserialize();
 			TValue value=(TValue)deserializer.Deserialize();
-			var ret=new KeyValuePair<TKey,TValue>(key, value);
-			return ret;
+			return new KeyValuePair<TKey,TValue>(key, value);
 		}
 	}
 }

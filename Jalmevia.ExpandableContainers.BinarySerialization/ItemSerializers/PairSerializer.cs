@@ -42,8 +42,7 @@ namespace Jalmevia.ExpandableContainers.BinarySerialization.ItemSerializers
 		{
 			TKey key=(TKey)deserializer.Deserialize();
 			TValue value=(TValue)deserializer.Deserialize();
-			var ret=new Pair<TKey,TValue>(key, value);
-			return ret;
+			return new Pair<TKey,TValue>(key, value);
 		}
 	}
 }

@@ -30,14 +30,14 @@ namespace Jalmevia.ExpandableContainers.BinarySerialization.Searchers
 			if (valueType==null)
 				throw new ArgumentNullException(nameof(valueType));
 
-			var x=new Type[]
+			var arguments=new Type[]
 				{
 					keyType,
 					valueType
 				};
 
 			return _Get(
-				x);
+				arguments);
 		}
 
 		static
@@ -55,11 +55,8 @@ namespace Jalmevia.ExpandableContainers.BinarySerialization.Searchers
 					.GetRuntimeField(
 						"Instance");
 			
-			var ser1=
-				(IBinaryItemSerializer) fInstance.GetValue(
-					null);
-
-			return ser1;
+			return (IBinaryItemSerializer) fInstance.GetValue(
+				null);
 		}
 
 		DictionarySerializerSearcher()
@@ -78,11 +75,8 @@ namespace Jalmevia.ExpandableContainers.BinarySerialization.Searchers
 		/// <param name="args">The search arguments.</param>
 		public void Search(ISearchBinaryItemSerializerArgs args)
 		{
-			var dtx=
-				args.DataType;
-
 			var dt=
-				dtx.GetTypeInfo();
+				args.DataType.GetTypeInfo();
 
 			// Should be a simple dictionary
 			if (!dt.IsGenericType)

@@ -26,9 +26,7 @@ namespace Jalmevia.ExpandableContainers.BinarySerialization.Searchers
 				type
 					.GetRuntimeField("Instance");
 
-			var val=fi.GetValue(null);
-
-			return (IBinaryItemSerializer) val;
+			return (IBinaryItemSerializer) fi.GetValue(null);
 		}
 
 		private EnumSerializerSearcher()
@@ -87,10 +85,7 @@ namespace Jalmevia.ExpandableContainers.BinarySerialization.Searchers
 			var delegateExpr=Expression.Lambda<Func<TInput,TOutput>>(ue, pe);
 			
 			// Compile
-			var ret=delegateExpr.Compile();
-
-			// Return
-			return ret;
+			return delegateExpr.Compile();
 		}
 
 		/// <summary>
@@ -155,11 +150,7 @@ namespace Jalmevia.ExpandableContainers.BinarySerialization.Searchers
 					.Deserialize(deserializer);
 
 			// Convert it
-			var ret=
-				_converterFrom(underlying);
-
-			// Done.
-			return ret;
+			return _converterFrom(underlying);
 		}
 	}
 }

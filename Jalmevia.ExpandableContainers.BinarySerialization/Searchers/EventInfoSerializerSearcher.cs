@@ -22,9 +22,7 @@ namespace Jalmevia.ExpandableContainers.BinarySerialization.Searchers
 					.GetRuntimeField(
 						"Instance");
 
-			var val=fi.GetValue(null);
-
-			return (IBinaryItemSerializer) val;
+			return (IBinaryItemSerializer) fi.GetValue(null);
 		}
 
 		private EventInfoSerializerSearcher()

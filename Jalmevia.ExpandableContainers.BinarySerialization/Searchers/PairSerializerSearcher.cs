@@ -35,14 +35,14 @@ namespace Jalmevia.ExpandableContainers.BinarySerialization.Searchers
 			if (valueType==null)
 				throw new ArgumentNullException(nameof(valueType));
 
-			var x=new Type[]
+			var arguments=new Type[]
 				{
 					keyType,
 					valueType
 				};
 
 			return _Get(
-				x);
+				arguments);
 		}
 
 		static
@@ -59,11 +59,8 @@ namespace Jalmevia.ExpandableContainers.BinarySerialization.Searchers
 					.GetRuntimeField(
 						"Instance");
 			
-			var ser1=
-				(IBinaryItemSerializer) fInstance.GetValue(
-					null);
-
-			return ser1;
+			return (IBinaryItemSerializer) fInstance.GetValue(
+				null);
 		}
 
 		PairSerializerSearcher()
@@ -82,11 +79,8 @@ namespace Jalmevia.ExpandableContainers.BinarySerialization.Searchers
 		/// <param name="args">The search arguments.</param>
 		public void Search(ISearchBinaryItemSerializerArgs args)
 		{
-			var dtx=
-				args.DataType;
-
 			var dt=
-				dtx.GetTypeInfo();
+				args.DataType.GetTypeInfo();
 
 			// Should be a Pair
 			if (!dt.IsGenericType)

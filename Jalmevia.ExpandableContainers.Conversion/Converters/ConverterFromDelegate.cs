@@ -25,9 +25,7 @@ namespace Jalmevia.ExpandableContainers.Conversion.Converters
 
             var type = typeof(ConverterFromDelegate<,>).MakeGenericType(types);
             // Single() relies on the generic converter having exactly one constructor.
-            var result = type.GetTypeInfo().DeclaredConstructors.Single().Invoke(new object[] { funcWithInputAndOutput });
-
-            return (IConverter)result;
+            return (IConverter)type.GetTypeInfo().DeclaredConstructors.Single().Invoke(new object[] { funcWithInputAndOutput });
         }
     }
 }

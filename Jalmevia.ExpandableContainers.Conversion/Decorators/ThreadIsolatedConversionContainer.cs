@@ -44,8 +44,7 @@ namespace Jalmevia.ExpandableContainers.Conversion.Decorators
 		{
 			// Registrations go only to the current thread's container; other threads never see
 			// them.
-			var threadContainer = _threadLocal.Value;
-			threadContainer.Register(converter);
+			_threadLocal.Value.Register(converter);
 		}
 
 		/// <summary>
@@ -56,8 +55,7 @@ namespace Jalmevia.ExpandableContainers.Conversion.Decorators
 		public void RegisterSearcher(ConverterSearcher searcher, decimal priority)
 		{
 			// Searchers registered here also apply only to the calling thread's container.
-			var threadContainer = _threadLocal.Value;
-			threadContainer.RegisterSearcher(searcher, priority);
+			_threadLocal.Value.RegisterSearcher(searcher, priority);
 		}
 
 		/// <summary>
@@ -66,8 +64,7 @@ namespace Jalmevia.ExpandableContainers.Conversion.Decorators
 		/// </summary>
 		public IConverter TryGetConverter(Type inputType, Type outputType)
 		{
-			var threadContainer = _threadLocal.Value;
-			return threadContainer.TryGetConverter(inputType, outputType);
+			return _threadLocal.Value.TryGetConverter(inputType, outputType);
 		}
 
 		/// <summary>
@@ -76,8 +73,7 @@ namespace Jalmevia.ExpandableContainers.Conversion.Decorators
 		/// </summary>
 		public IConverter<TInput, TOutput> TryGetConverter<TInput, TOutput>()
 		{
-			var threadContainer = _threadLocal.Value;
-			return threadContainer.TryGetConverter<TInput, TOutput>();
+			return _threadLocal.Value.TryGetConverter<TInput, TOutput>();
 		}
 	}
 }

@@ -24,8 +24,7 @@ namespace Jalmevia.ExpandableContainers.Conversion.Searchers
             // Matches when inputType is outputType, derives from it or implements it.
             if (outputType.GetTypeInfo().IsAssignableFrom(inputType.GetTypeInfo()))
             {
-                IConverter converter = GetConverter(inputType, outputType);
-                args.Converter = converter;
+                args.Converter = GetConverter(inputType, outputType);
             }
         }
 
@@ -48,10 +47,7 @@ namespace Jalmevia.ExpandableContainers.Conversion.Searchers
 
             // Each closed generic type has its own singleton, so repeated lookups for the same
             // pair return the same converter object.
-            object converter = fi.GetValue(null);
-
-            var converterTyped = (IConverter)converter;
-            return converterTyped;
+            return (IConverter)fi.GetValue(null);
         }
     }
 

@@ -99,11 +99,7 @@ namespace Jalmevia.ExpandableContainers.Conversion.Searchers
 
             FieldInfo instance = converterType.GetRuntimeField("Instance");
 
-            object converterObject = instance.GetValue(null);
-
-            var converter = (IConverter)converterObject;
-
-            args.Converter = converter;
+            args.Converter = (IConverter)instance.GetValue(null);
         }
 
         /// <summary>
@@ -121,10 +117,7 @@ namespace Jalmevia.ExpandableContainers.Conversion.Searchers
             MethodInfo method = input.GetMethodInfo();   // http://stackoverflow.com/questions/2495043/how-can-i-find-mymethod-when-i-call-delegate-createdelegate
                                                          // https://msdn.microsoft.com/en-us/library/system.reflection.runtimereflectionextensions.getmethodinfo(v=vs.110).aspx
 
-            object resultObject = method.CreateDelegate(typeof(TResultDelegate), target);
-            var result = (TResultDelegate)resultObject;
-
-            return result;
+            return (TResultDelegate)(object)method.CreateDelegate(typeof(TResultDelegate), target);
         }
     }
 
@@ -156,9 +149,7 @@ namespace Jalmevia.ExpandableContainers.Conversion.Searchers
 
         public override TOutput Convert(TInput input)
         {
-            var delegateTyped = (Delegate)(object)input;
-            TOutput result = DelegateConverterSearcher.Convert<TOutput>(delegateTyped);
-            return result;
+            return DelegateConverterSearcher.Convert<TOutput>((Delegate)(object)input);
         }
 
         public override TOutput TryConvert(TInput value, out bool succeeded)

@@ -34,9 +34,7 @@ namespace Jalmevia.ExpandableContainers.Conversion.Searchers
                 Type converterType = typeof(_EnumToUnderlyingConverter<,>).MakeGenericType(new Type[] { inputType, outputType });
 
                 FieldInfo instanceField = converterType.GetRuntimeField("Instance");
-                object converterObj = instanceField.GetValue(null);
-                var converter = (IConverter)converterObj;
-                args.Converter = converter;
+                args.Converter = (IConverter)instanceField.GetValue(null);
             }
         }
     }
@@ -68,8 +66,7 @@ namespace Jalmevia.ExpandableContainers.Conversion.Searchers
             // why CanFail is false; for example an enum value 3 backed by byte gives the byte 3.
             UnaryExpression converted = Expression.Convert(parameter, typeof(TUnderlying));
             Expression<Func<TEnum, TUnderlying>> lambda = Expression.Lambda<Func<TEnum, TUnderlying>>(converted, parameter);
-            var convertDelegate = lambda.Compile();
-            _delegate = convertDelegate;
+            _delegate = lambda.Compile();
         }
 
         public static Func<TEnum, TUnderlying> Delegate

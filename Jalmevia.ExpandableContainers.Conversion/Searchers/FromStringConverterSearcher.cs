@@ -43,8 +43,7 @@ namespace Jalmevia.ExpandableContainers.Conversion.Searchers
 				// The lambda is built with the runtime Func<string, outputType> type because
 				// outputType is only known as a Type, not as a generic argument.
 				var lambda = Expression.Lambda(funcType, call, input);
-				var del = lambda.Compile();
-				return ConverterFromDelegate.Create(del);
+				return ConverterFromDelegate.Create(lambda.Compile());
 			}
 
 			// Fallback for types that only have Parse(string); such a call uses whatever culture
@@ -58,8 +57,7 @@ namespace Jalmevia.ExpandableContainers.Conversion.Searchers
 				var call = Expression.Call(methodWithout, input);
 				var funcType = typeof(Func<,>).MakeGenericType(typeof(string), outputType);
 				var lambda = Expression.Lambda(funcType, call, input);
-				var del = lambda.Compile();
-				return ConverterFromDelegate.Create(del);
+				return ConverterFromDelegate.Create(lambda.Compile());
 			}
 
 			// A null result is also cached by the dictionary, so a type without Parse is never
@@ -77,7 +75,7 @@ namespace Jalmevia.ExpandableContainers.Conversion.Searchers
 		}
 
 		/// <summary>Thre recommended priority.</summary>
-		public decimal DefaultPriority => new decimal(-1000);
+		public decimal DefaultPriority => -1000;
 
 		/// <summary>
 		/// Keyed by output type only, because the input type is always string; shared by every
@@ -94,8 +92,7 @@ namespace Jalmevia.ExpandableContainers.Conversion.Searchers
 				throw new ArgumentNullException(nameof(outputType));
 			}
 
-			var converter = _converters.GetOrCreateValue(outputType);
-			return converter;
+			return _converters.GetOrCreateValue(outputType);
 		}
 
 		/// <summary>Try to create a converter for the type.</summary>

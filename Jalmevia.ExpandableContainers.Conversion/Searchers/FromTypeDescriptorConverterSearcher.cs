@@ -30,9 +30,7 @@ namespace Jalmevia.ExpandableContainers.Conversion.Searchers {
             var callMethod = Call(methodInfo, paramType);
 
             var lambda = Lambda<Func<Type,object>>(callMethod, paramType);
-            var func = lambda.Compile();
-
-            Instance = new FromTypeDescriptorConverterSearcher(func);
+            Instance = new FromTypeDescriptorConverterSearcher(lambda.Compile());
         }
 
         private FromTypeDescriptorConverterSearcher(Func<Type, object> getConverter) {
@@ -59,8 +57,7 @@ namespace Jalmevia.ExpandableContainers.Conversion.Searchers {
             if ((inputTypeConverter != null && inputTypeConverter.CanConvertTo(outputType)) || (outputTypeConverter != null && outputTypeConverter.CanConvertFrom(inputType))) {
                 var converterType = typeof(_FromTypeConverterConverter<,>).MakeGenericType(inputType, outputType);
                 var fi = converterType.GetRuntimeField("Instance");
-                var v = fi.GetValue(null);
-                args.Converter = (IConverter)v;
+                args.Converter = (IConverter)fi.GetValue(null);
             }
         }
     }

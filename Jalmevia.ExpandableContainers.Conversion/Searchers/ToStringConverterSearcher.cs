@@ -41,8 +41,7 @@ namespace Jalmevia.ExpandableContainers.Conversion.Searchers
 				var call = Expression.Call(input, methodWith, _invariantCulture);
 				var funcType = typeof(Func<,>).MakeGenericType(inputType, typeof(string));
 				var lambda = Expression.Lambda(funcType, call, input);
-				var del = lambda.Compile();
-				return ConverterFromDelegate.Create(del);
+				return ConverterFromDelegate.Create(lambda.Compile());
 			}
 
 			// If we don't find the string inputType.ToString(IFormatProvider), then we try string inputType.ToString()
@@ -54,8 +53,7 @@ namespace Jalmevia.ExpandableContainers.Conversion.Searchers
 				var call = Expression.Call(input, methodWithout);
 				var funcType = typeof(Func<,>).MakeGenericType(inputType, typeof(string));
 				var lambda = Expression.Lambda(funcType, call, input);
-				var del = lambda.Compile();
-				return ConverterFromDelegate.Create(del);
+				return ConverterFromDelegate.Create(lambda.Compile());
 			}
 
 			// Null is cached too, so types without their own ToString are looked up only once.
@@ -72,7 +70,7 @@ namespace Jalmevia.ExpandableContainers.Conversion.Searchers
 		}
 
 		/// <summary>Returns the recommended priority for this <see cref="IConverterSearcher"/>.</summary>
-		public decimal DefaultPriority => new decimal(-1000);
+		public decimal DefaultPriority => -1000;
 
 		/// <summary>Try to get the inputType.ToString() method, and create an instance of that.</summary>
 		public static IConverter TryGetConverter(Type inputType)
@@ -82,8 +80,7 @@ namespace Jalmevia.ExpandableContainers.Conversion.Searchers
 				throw new ArgumentNullException(nameof(inputType));
 			}
 
-			var converter = _converters.GetOrCreateValue(inputType);
-			return converter;
+			return _converters.GetOrCreateValue(inputType);
 		}
 
 		/// <summary>Try to create a converter for the type.</summary>

@@ -51,8 +51,7 @@ namespace Jalmevia.ExpandableContainers.Conversion.Searchers
 			// reinterpreting cast.
 			var convert = Expression.Convert(parameter, typeof(TEnum));
 			var lambda = Expression.Lambda<Func<TUnderlying, TEnum>>(convert, parameter);
-			var del = lambda.Compile();
-			_delegate = del;
+			_delegate = lambda.Compile();
 		}
 	}
 }

@@ -14,7 +14,7 @@ namespace Jalmevia.ExpandableContainers.Conversion.Searchers
 		}
 
 		/// <summary>The recommended priority for this converter.</summary>
-		public decimal DefaultPriority => new decimal(0);
+		public decimal DefaultPriority => 0;
 
 		/// <summary>Try to create a converter for the type.</summary>
 		public void Search(ISearchConverterArgs args)
@@ -30,8 +30,7 @@ namespace Jalmevia.ExpandableContainers.Conversion.Searchers
 				// known at run time; its Instance field carries the cached delegate.
 				var converterGenericType = typeof(UnderlyingToEnumConverter<,>).MakeGenericType(input, output);
 				var instanceField = converterGenericType.GetRuntimeField("Instance");
-				var instance = instanceField.GetValue(null);
-				args.Converter = (IConverter)instance;
+				args.Converter = (IConverter)instanceField.GetValue(null);
 			}
 		}
 	}
